@@ -105,8 +105,8 @@ namespace Framework.PubSub.V3.Client
             catch (Exception ex)
             {
                 // Subscription failures report an empty key-value list. A null callbackAddress
-                // makes ToString throw here, which replaces the original exception.
-                DiagnosticsManager.ReportException(ex, system.ToString(), eventName, filterValue, new List<KeyValuePair<string, string>>(), "Subscribe", callbackAddress.ToString());
+                // is reported as an empty Other.
+                DiagnosticsManager.ReportException(ex, system.ToString(), eventName, filterValue, new List<KeyValuePair<string, string>>(), "Subscribe", callbackAddress?.ToString());
                 throw;
             }
             // As in Publish, an unhandled transport value falls through to false.
@@ -145,8 +145,8 @@ namespace Framework.PubSub.V3.Client
             }
             catch (Exception ex)
             {
-                // A null callbackAddress would throw here in the same way as in Subscribe.
-                DiagnosticsManager.ReportException(ex, system.ToString(), eventName, filterValue, new List<KeyValuePair<string, string>>(), "Unsubscribe", callbackAddress.ToString());
+                // A null callbackAddress is reported in the same way as in Subscribe.
+                DiagnosticsManager.ReportException(ex, system.ToString(), eventName, filterValue, new List<KeyValuePair<string, string>>(), "Unsubscribe", callbackAddress?.ToString());
                 throw;
             }
             return false;
