@@ -38,11 +38,20 @@ namespace Framework.PubSub.V3.Client
             }
             catch (Exception ex)
             {
-                // The fallback entries go to the event log; if this write throws too, the
-                // exception escapes to the caller.
-                var log = GetEventLog();
-                log.WriteEntry("PubSub client could not record PSMI: " + pubSubMessageGuid);
-                log.WriteEntry("Associated monitor error: " + ex);
+                // The fallback entries go to the event log; if this write throws too, Trace is the
+                // last resort, so the caller still gets false.
+                try
+                {
+                    using (var log = GetEventLog())
+                    {
+                        log.WriteEntry("PubSub client could not record PSMI: " + pubSubMessageGuid);
+                        log.WriteEntry("Associated monitor error: " + ex);
+                    }
+                }
+                catch (Exception logEx)
+                {
+                    Trace.TraceError("Could not write to PubSub event log: " + logEx);
+                }
                 return false;
             }
         }
@@ -70,8 +79,10 @@ namespace Framework.PubSub.V3.Client
                     kv.Append(data.Key.AppendItems(":",data.Value,"/"));
                 }
                 var message = "PubSub Exception on ".AppendItems(operation," ",system,".",eventName,";Guid=",filterGuid,";Other=",other,";KVP=",kv.ToString(),";",Environment.NewLine,Environment.NewLine,exception);
-                var log = new EventLog("PubSub") { Source = "PubSub" };
-                log.WriteEntry(message, EventLogEntryType.Error);
+                using (var log = new EventLog("PubSub") { Source = "PubSub" })
+                {
+                    log.WriteEntry(message, EventLogEntryType.Error);
+                }
             }
             catch (Exception ex)
             {
@@ -85,9 +96,18 @@ namespace Framework.PubSub.V3.Client
             }
             catch (Exception ex)
             {
-                var log = GetEventLog();
-                log.WriteEntry("PubSub failed as did writing to the Monitor [1]. Pub Sub Exception: " + exception);
-                log.WriteEntry("Associated monitor error: " + ex);
+                try
+                {
+                    using (var log = GetEventLog())
+                    {
+                        log.WriteEntry("PubSub failed as did writing to the Monitor [1]. Pub Sub Exception: " + exception);
+                        log.WriteEntry("Associated monitor error: " + ex);
+                    }
+                }
+                catch (Exception logEx)
+                {
+                    Trace.TraceError("Could not write to PubSub event log: " + logEx);
+                }
             }
         }
 
