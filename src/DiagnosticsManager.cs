@@ -126,15 +126,14 @@ namespace Framework.PubSub.V3.Client
                 if (data.Key == "PubSubMsgId")
                 {
                     exists = true;
-                    guid = newEventData[i].Value;
+                    guid = data.Value;
                 }
             }
 
             if (!exists)
             {
                 guid = Guid.NewGuid().ToString();
-                var newKey = new KeyValuePair<string, string>("PubSubMsgId", guid);
-                newEventData.Add(newKey);
+                newEventData.Add(new KeyValuePair<string, string>("PubSubMsgId", guid));
             }
 
             return guid;
